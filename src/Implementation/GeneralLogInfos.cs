@@ -1,0 +1,46 @@
+using torneTec.SetupGen.PreMastersetup.Core.Interfaces;
+using System.Diagnostics;
+using System.Reflection;
+
+
+namespace torneTec.SetupGen.PreMastersetup.Core.Implementation
+{
+
+    /// <summary>
+    /// Each lookup falls back to a fixed default if reading the file version information throws.
+    /// </summary>
+    public class GeneralLogInfos : IGeneralLogInfos
+    {
+
+        public string ProgramFileVersion()
+        {
+            var tmp = "unknown";
+            try
+            {
+                // The calling assembly, not the entry assembly, so the version is that of whatever
+                // assembly calls this method.
+                var assembly = Assembly.GetCallingAssembly();
+                var fileVersionInfo = FileVersionInfo.GetVersionInfo(assembly.Location);
+                tmp = fileVersionInfo.FileVersion;
+            }
+            catch (System.Exception) { }
+            return tmp;
+        }
+
+
+        public string ProgramCopyright()
+        {
+            var tmp = "© 2021 torneTec GmbH. All rights reserved .";
+            try
+            {
+                // GetEntryAssembly can return null in a host without a managed entry point; the
+                // catch then keeps the default text.
+                var assembly = Assembly.GetEntryAssembly();
+                var fileVersionInfo = FileVersionInfo.GetVersionInfo(assembly.Location);
+                tmp = fileVersionInfo.LegalCopyright.ToString();
+            }
+            catch (System.Exception) { }
+            return tmp;
+        }
+    }
+}
