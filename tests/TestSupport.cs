@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using Microsoft.Win32;
 using torneTec.SetupGen.PreMastersetup.Core.Implementation;
 using torneTec.SetupGen.PreMastersetup.Core.Interfaces;
 
@@ -44,11 +43,6 @@ namespace torneTec.SetupGen.PreMastersetup.Core.Tests
             var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + " dir");
             Directory.CreateDirectory(folder);
             return folder;
-        }
-
-        public static void DeleteRegistryKey(string name)
-        {
-            Registry.LocalMachine.DeleteSubKeyTree(name, false);
         }
     }
 }
