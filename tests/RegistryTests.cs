@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using Microsoft.Win32;
 using torneTec.SetupGen.PreMastersetup.Core.Enums;
-using torneTec.SetupGen.PreMastersetup.Core.Events;
 using torneTec.SetupGen.PreMastersetup.Core.Implementation;
 using torneTec.SetupGen.PreMastersetup.Core.Interfaces;
 using torneTec.SetupGen.PreMastersetup.Core.Properties;
