@@ -55,7 +55,7 @@ namespace torneTec.SetupGen.PreMastersetup.Core.Tests
             var dvdInfo = WithXml("<DvdId>42</DvdId><Os/><Os/>");
             Assert.Equal("42", dvdInfo.GetSimpleElementValueFromXml("DvdId"));
             Assert.Equal(string.Empty, dvdInfo.GetSimpleElementValueFromXml("DvdReleaseName"));
-            Assert.Equal(DsPreMsConstants.LogMsFolderName, dvdInfo.GetSimpleElementValueFromXml("Os"));
+            Assert.Equal(string.Empty, dvdInfo.GetSimpleElementValueFromXml("Os"));
             Assert.Equal(string.Empty, dvdInfo.GetSimpleElementValueFromXml(" "));
         }
 

@@ -145,9 +145,9 @@ namespace torneTec.SetupGen.PreMastersetup.Core.CmdLine
                 if (!string.IsNullOrWhiteSpace(args[argIndex]) && CmdParams.ContainsKey(args[argIndex]))
                 {
                     string paramValue = null;
-                    // The next token is taken as the value unless it starts with "--", so "--nogui
-                    // -h" stores "-h" as the value of --nogui.
-                    if (((argIndex < (args.Length - 1)) && !(args[argIndex + 1].StartsWith("--"))))
+                    // The next token is taken as the value unless it starts with "--" or is a known
+                    // option, so "--nogui -h" sets both.
+                    if (((argIndex < (args.Length - 1)) && !(args[argIndex + 1].StartsWith("--")) && !CmdParams.ContainsKey(args[argIndex + 1])))
                     {
                         argIndex++;
                         paramValue = args[argIndex];

@@ -76,9 +76,8 @@ namespace torneTec.SetupGen.PreMastersetup.Core.Implementation
                 logger.Warn(string.Format(Resources.DvdInfo_GetSimpleElementValueFromXml_The_xml_element__name__must_not_be_null_or_empty,DsPreMsConstants.DvdInfoXmlFileName));
                 return string.Empty;
             }
-            // Returned if the element occurs more than once; this is the log folder name, not the
-            // element's value.
-            string result = DsPreMsConstants.LogMsFolderName;//just to have something if there are s problems.
+            // Returned empty if the element occurs more than once, as if it were missing.
+            string result = string.Empty;
             Encoding encoding = Encoding.GetEncoding("UTF-8");
             try
             {

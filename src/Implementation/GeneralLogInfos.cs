@@ -17,9 +17,8 @@ namespace torneTec.SetupGen.PreMastersetup.Core.Implementation
             var tmp = "unknown";
             try
             {
-                // The calling assembly, not the entry assembly, so the version is that of whatever
-                // assembly calls this method.
-                var assembly = Assembly.GetCallingAssembly();
+                // The entry assembly, so the version is the program's even when the library asks.
+                var assembly = Assembly.GetEntryAssembly();
                 var fileVersionInfo = FileVersionInfo.GetVersionInfo(assembly.Location);
                 tmp = fileVersionInfo.FileVersion;
             }

@@ -81,13 +81,13 @@ namespace torneTec.SetupGen.PreMastersetup.Core.SystemInfo
             // The drive root of the system folder, for example "C:\\" from
             // "C:\\Windows\\system32".
             this.DefaultTargetPartition = Path.GetPathRoot(Environment.SystemDirectory);
-            // The value depends on process bitness: on 64-bit Windows a 32-bit process gets the
-            // x86 folder, and a 64-bit process gets the native one.
-            this.ProgramFilesFolderPathX86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+            // The x86 folder in a 32-bit and a 64-bit process alike; on 32-bit Windows it is the
+            // only Program Files folder.
+            this.ProgramFilesFolderPathX86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
             if (string.IsNullOrEmpty(this.ProgramFilesFolderPathX86))
             {
-                this.logger.Info(string.Format("Could not get environment variable <{0}>", Environment.SpecialFolder.ProgramFiles));
-                throw new Exception(string.Format("Could not get environment variable <{0}>", Environment.SpecialFolder.ProgramFiles));
+                this.logger.Info(string.Format("Could not get environment variable <{0}>", Environment.SpecialFolder.ProgramFilesX86));
+                throw new Exception(string.Format("Could not get environment variable <{0}>", Environment.SpecialFolder.ProgramFilesX86));
             }
 
             if (this.OsBitSize.Equals(64))
