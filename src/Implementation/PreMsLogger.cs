@@ -19,7 +19,6 @@ namespace torneTec.SetupGen.PreMastersetup.Core.Implementation
         /// </summary>
         public PreMsLogger(List<ILogger> loggers)
         {
-            this.LoggerCollection = new List<ILogger>();
             this.LoggerCollection = loggers;
         }
 
@@ -68,7 +67,6 @@ namespace torneTec.SetupGen.PreMastersetup.Core.Implementation
             var tmpMessage = string.Format("{0:dd.MM.yyyy HH:mm:ss}: Trace: {1}", DateTime.Now, message);
             foreach (var logger in LoggerCollection)
             {
-                logger.GetType();
                 // Trace output goes only to non-console loggers; the match is on the type name, so
                 // a renamed or subclassed console logger would be included.
                 if (logger != null && logger.GetType().Name != "ConsoleLogger")
