@@ -14,32 +14,32 @@ namespace torneTec.SetupGen.PreMastersetup.Core.Implementation
 
         public string ProgramFileVersion()
         {
-            var tmp = "unknown";
+            var version = "unknown";
             try
             {
                 // The entry assembly, so the version is the program's even when the library asks.
                 var assembly = Assembly.GetEntryAssembly();
                 var fileVersionInfo = FileVersionInfo.GetVersionInfo(assembly.Location);
-                tmp = fileVersionInfo.FileVersion;
+                version = fileVersionInfo.FileVersion;
             }
             catch (System.Exception) { }
-            return tmp;
+            return version;
         }
 
 
         public string ProgramCopyright()
         {
-            var tmp = "© 2021 torneTec GmbH. All rights reserved .";
+            var copyright = "© 2021 torneTec GmbH. All rights reserved .";
             try
             {
                 // GetEntryAssembly can return null in a host without a managed entry point; the
                 // catch then keeps the default text.
                 var assembly = Assembly.GetEntryAssembly();
                 var fileVersionInfo = FileVersionInfo.GetVersionInfo(assembly.Location);
-                tmp = fileVersionInfo.LegalCopyright.ToString();
+                copyright = fileVersionInfo.LegalCopyright.ToString();
             }
             catch (System.Exception) { }
-            return tmp;
+            return copyright;
         }
     }
 }

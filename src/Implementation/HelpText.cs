@@ -62,7 +62,7 @@ namespace torneTec.SetupGen.PreMastersetup.Core.Implementation
             // Example path: the common application data folder, then the log folder, then the
             // product id, then the master setup log folder.
             string logFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                DsPreMsConstants.LogDsFolderName,productId, DsPreMsConstants.LogMsFolderName); ;
+                DsPreMsConstants.LogDsFolderName,productId, DsPreMsConstants.LogMsFolderName);
 
             result.AppendLine(releaseName);
             result.AppendLine(version);
