@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using torneTec.SetupGen.PreMastersetup.Core.Enums;
 using torneTec.SetupGen.PreMastersetup.Core.Events;
 using torneTec.SetupGen.PreMastersetup.Core.Interfaces;
 using torneTec.SetupGen.PreMastersetup.Core.Properties;
@@ -31,20 +32,21 @@ namespace torneTec.SetupGen.PreMastersetup.Core.Implementation
         /// <returns>The exit code from the Master Setup</returns>
         public int PerformMasterSetup(string executableFullPathFileName, string argumentString)
         {
-            // -1 means a start failure; it is also returned if Process.Start gives null.
-            int result = -1;
+            // ERROR_PREMASTERSETUP_ERROR means a start failure; it is also returned if Process.Start
+            // gives null.
+            int result = (int)PreMsInstallerResult.ERROR_PREMASTERSETUP_ERROR;
             if (string.IsNullOrWhiteSpace(executableFullPathFileName))
             {
                 MasterSetupErrorCallBack?.Invoke(Resources.Could_not_start_torneTec_Master_Setup__The_variable__executableFullPathFileName__must_not_be_null_or_empty);
                 logger.Info(Resources.torneTec_Setup_aborts);
-                return -1;
+                return (int)PreMsInstallerResult.ERROR_PREMASTERSETUP_ERROR;
             }
 
             if (!File.Exists(executableFullPathFileName))
             {
                 MasterSetupErrorCallBack?.Invoke(string.Format(Resources.MasterSetup_PerformMasterSetup_CouldNotFind_ExecutablePath,executableFullPathFileName));
                 logger.Info(Resources.torneTec_Setup_aborts);
-                return -1;
+                return (int)PreMsInstallerResult.ERROR_PREMASTERSETUP_ERROR;
             }
 
             ProcessStartInfo procMasterSetupInfo = new ProcessStartInfo();
@@ -79,7 +81,7 @@ namespace torneTec.SetupGen.PreMastersetup.Core.Implementation
             {
                 logger.Trace(e.StackTrace);
                 MasterSetupErrorCallBack?.Invoke(string.Format(Resources.PerformMasterSetup_Could_not_start_torneTec_Master_Setup__Reason,e.Message));
-                result = -1;
+                result = (int)PreMsInstallerResult.ERROR_PREMASTERSETUP_ERROR;
             }
             return result;
         }

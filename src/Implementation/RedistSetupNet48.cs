@@ -22,8 +22,6 @@ namespace torneTec.SetupGen.PreMastersetup.Core.Implementation
         /// </summary>
         private const int MinimumRelease = 528040;
 
-        private const int ExitCodeRebootRequired = 3010;
-
         private readonly IPreMsLogger logger;
         private readonly string redistPath;
 
@@ -92,9 +90,9 @@ namespace torneTec.SetupGen.PreMastersetup.Core.Implementation
 
                 switch (exitCode)
                 {
-                    case 0:
+                    case (int)PreMsInstallerResult.ERROR_SUCCESS:
                         return PreMsInstallerResult.ERROR_SUCCESS;
-                    case ExitCodeRebootRequired:
+                    case (int)PreMsInstallerResult.ERROR_SUCCESS_REBOOT_REQUIRED:
                         errorMessage = string.Format(Resources.RedistSetupNet48_Install_A_computer_restart_is_required_after_installing__0__, installer, GetUiName());
                         logger.Warn(errorMessage);
                         return PreMsInstallerResult.ERROR_SUCCESS_REBOOT_REQUIRED;
