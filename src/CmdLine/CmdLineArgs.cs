@@ -114,10 +114,7 @@ namespace torneTec.SetupGen.PreMastersetup.Core.CmdLine
                 if (ex.InnerException != null)
                 {
                     logger.Trace(ex.StackTrace);
-                    if (ex.InnerException != null)
-                    {
-                        logger.Error(ex.InnerException.Message);
-                    }
+                    logger.Error(ex.InnerException.Message);
                 }
                 return false;
             }
@@ -126,7 +123,6 @@ namespace torneTec.SetupGen.PreMastersetup.Core.CmdLine
 
         private bool ParseArguments(string[] args)
         {
-            bool result = true;
             var appName = AppDomain.CurrentDomain.FriendlyName;
             // No arguments means every default stays in place.
             if (args == null)
@@ -166,8 +162,7 @@ namespace torneTec.SetupGen.PreMastersetup.Core.CmdLine
                 }
             }
 
-
-            return result;
+            return true;
         }
 
         
